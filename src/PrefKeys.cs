@@ -30,6 +30,13 @@ public class PrefKeys
 	
 	public const string customLevelID = "customLevelID";
 	
+	/// <summary>
+	/// Portal levels downloaded: their names, joined by prefDelimiter, and each one's XML under the
+	/// prefix and its name.
+	/// </summary>
+	public const string savedLevels = "savedLevels";
+	public const string savedLevelPrefix = "_saved";
+	
 	public const string jumpToLevelSelect = "jumpToLevelSelect";
 	
 	public const string safariWarning = "safariWarning";

@@ -132,7 +132,7 @@ public class STGameCenterManager : MonoBehaviour
 		if(PrimaryController.Singleton.FailedAuthentications<3)
         	GUIDialogs.Singleton.EnableModalDialog("Warning", "Could not authenticate to Game Center. Please try again soon.");
         else
-			iPhoneUtilities.Singleton.ShowAlertOfType(iPhoneUtilities.AlertType.GameCenterSignInError);
+			iPhoneUtilities.Singleton.ShowAlertOfType((int)iPhoneUtilities.AlertType.GameCenterSignInError);
 		
 		isWaitingForPlayerAuthentication = false;
 		GameCenterManager.playerAuthenticated -= ShowLeaderboardUponAuthentication;
@@ -187,7 +187,7 @@ public class STGameCenterManager : MonoBehaviour
 		if(PrimaryController.Singleton.FailedAuthentications<3)
         	GUIDialogs.Singleton.EnableModalDialog("Warning", "Could not authenticate to Game Center. Please try again soon.");
 		else
-			iPhoneUtilities.Singleton.ShowAlertOfType(iPhoneUtilities.AlertType.GameCenterSignInError);
+			iPhoneUtilities.Singleton.ShowAlertOfType((int)iPhoneUtilities.AlertType.GameCenterSignInError);
 			
 		isWaitingForPlayerAuthentication = false;
 		GameCenterManager.playerAuthenticated -= ShowAchievementsUponAuthentication;

@@ -9,6 +9,8 @@ public class iPhoneUtilities : MonoBehaviour
 	public bool alertBeingShown;
 	public int alertType;
 	
+	public enum AlertType { ReportWarningAsked, InAppAdAsked, GameCenter, RestoreTransAsked, GameCenterSignInError }
+	
 	public void ShowAlertOfType(int type)
 	{
 		if(alertBeingShown)

@@ -1,0 +1,6 @@
+/// <summary>
+/// A baby passenger; catching one earns the fuzzy catch achievement.
+/// </summary>
+public class Baby : Immigrant
+{
+}

@@ -1,0 +1,7 @@
+public enum Platform
+{
+	iPhone,
+	iPhoneRetina,
+	iPad,
+	Standalone
+}
