@@ -1,0 +1,84 @@
+// Test helper: a fresh start of the game for each test, as a new launch would have it, with the
+// example's scenes, and the clicks and frames that a player gives.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Game
+{
+	static bool registered;
+	public static readonly string Root = FindRoot();
+
+	static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "src", "Game.csproj"))) dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+
+	/// <summary>Clears every static of the game (as a new process would), the engine and prefs, and
+	/// gives the portal a fresh copy of its levels.</summary>
+	public static void Fresh()
+	{
+		foreach (Type t in typeof(GameController).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
+		if (!registered) Scenes.Register();
+		registered = true;
+		Host.prefsFile = null;
+		Host.strict = true;
+		Host.Reset();
+		Application.dataPath = Path.Combine(Root, "src");
+		string portal = Path.Combine(Path.GetTempPath(), "portal-" + Guid.NewGuid());
+		Directory.CreateDirectory(portal);
+		foreach (string file in Directory.GetFiles(Path.Combine(Root, "stubs", "portal"), "*.xml"))
+			File.Copy(file, Path.Combine(portal, Path.GetFileName(file)));
+		Environment.SetEnvironmentVariable("LEVEL_PORTAL_DIR", portal);
+	}
+
+	/// <summary>A fresh start in a scene, after its first frames.</summary>
+	public static void Start(string scene, string platform = null)
+	{
+		Fresh();
+		if (platform != null) PlayerPrefs.SetString(PrefKeys.editorPlatformOverride, platform);
+		Host.LoadScene(scene);
+		Host.Frames(2);
+	}
+
+	public static GameObject Find(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		Assert.True(go != null, "no active object " + name);
+		return go;
+	}
+
+	public static T Find<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+
+	public static void Click(string name, int frames = 1)
+	{
+		Host.Click(Find(name));
+		Host.Frames(frames);
+	}
+
+	public static void Key(KeyCode key)
+	{
+		Host.PressKey(key);
+		Host.Frames(2);
+	}
+
+	public static void Gui(string label)
+	{
+		Host.ClickGui(label);
+		Host.Frame();
+	}
+
+	public static string Text(string name) { return Find<TextMesh>(name).text; }
+}
