@@ -125,7 +125,7 @@ public static class Scenes
 		string[] lists = { "GameLevels", "MyLevels", "SavedLevels", "LevelPortal", "NewestLevels", "TopRatedLevels", "SearchLevels", "NewLevel", "deleteLevel", "dlcMenu" };
 		for (int i = 0; i < lists.Length; i++) Button(lists[i] + "Button", lists[i], top, i * 2 - 9);
 		Add<LevelSelectNewIcon>(Quad("NewIcon", top, 9, 1));
-		Button("BackButton", "backtomenu", top, -12);
+		Button("BackButton", "backtomenu", t, -12, 6);
 
 		Transform center = Make("CenterArea", t).transform;
 		levelSelect.levelNameText = Text("LevelName", center, 0, 3);
@@ -222,7 +222,8 @@ public static class Scenes
 		return manager;
 	}
 
-	/// <summary>GameLevel, or with the editor LevelEditorScene.</summary>
+	/// <summary>GameLevel, or with the editor LevelEditorScene. The flag comes after the
+	/// GameController, whose level puts it at the ground's end before the flag measures its pole.</summary>
 	static void LevelScene(bool editor)
 	{
 		FadePlane();
@@ -273,15 +274,6 @@ public static class Scenes
 
 		Immigrants(false, 0, 3, 0);
 
-		GameObject flagObj = Make("Flag", null, 0, 0, 200);
-		Add<BoxCollider>(flagObj).isTrigger = true;
-		Flag flag = Add<Flag>(flagObj);
-		flag.flagPoleRenderer = Quad("Pole", flagObj.transform, 0, 0, 0, 10).renderer;
-		flag.flagT = Quad("FlagCloth", flagObj.transform, 0, 1).transform;
-		flag.maxFlagHeightTransform = Make("FlagTop", flagObj.transform, 0, 9).transform;
-		flag.fireworkSpawner = Add<FireworkSpawner>(Make("Fireworks", flagObj.transform, 0, 12));
-		flag.fireworkSpawner.fireworkPrefab = Host.Prefab(Quad("Firework", null));
-
 		DirtDecoSpawner deco = Add<DirtDecoSpawner>(Make("DirtDeco"));
 		deco.decoPrefab = Host.Prefab(Quad("Bone", null));
 		LevelThemeManager theme = Add<LevelThemeManager>(Make("LevelTheme"));
@@ -312,6 +304,15 @@ public static class Scenes
 		game.bottomHUDAnimation = bottomHUD;
 		game.uDecoSpawner = deco;
 		game.levelThemeManager = theme;
+
+		GameObject flagObj = Make("Flag");
+		Add<BoxCollider>(flagObj).isTrigger = true;
+		Flag flag = Add<Flag>(flagObj);
+		flag.flagPoleRenderer = Quad("Pole", flagObj.transform, 0, 0, 0, 10).renderer;
+		flag.flagT = Quad("FlagCloth", flagObj.transform, 0, 1).transform;
+		flag.maxFlagHeightTransform = Make("FlagTop", flagObj.transform, 0, 9).transform;
+		flag.fireworkSpawner = Add<FireworkSpawner>(Make("Fireworks", flagObj.transform, 0, 12));
+		flag.fireworkSpawner.fireworkPrefab = Host.Prefab(Quad("Firework", null));
 
 		if (editor) Add<LevelEditor>(Make("LevelEditor")).truck = truck.transform;
 	}

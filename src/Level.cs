@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Builds a level's ground: one tile a ground piece, along z, each with a "front" child that holds
-/// its face's mesh.
+/// its face's mesh. The scene's flag goes to the end of the ground.
 /// </summary>
 public class Level
 {
@@ -33,6 +33,11 @@ public class Level
 			front.AddComponent<MeshFilter>().mesh = mesh;
 			front.AddComponent<Renderer>();
 			groundTiles.Add(tile);
+		}
+		LevelObject.GroundPiece last = levelObject.groundPieces[levelObject.groundPieces.Count - 1];
+		GameObject flag = GameObject.Find("Flag");
+		if (flag != null) {
+			flag.transform.position = new Vector3(flag.transform.position.x, last.end, last.z + last.width);
 		}
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Switches the level editor scene between editing and test play. Space in edit mode test-plays
-/// the level; entering edit mode puts the truck back at its start.
+/// the level; entering edit mode puts the truck back at its start and gives the buttons back.
 /// </summary>
 public class LevelEditor : MonoBehaviour
 {
@@ -35,6 +35,7 @@ public class LevelEditor : MonoBehaviour
 		if (enterEditMode) {
 			truck.position = truckStartPosition;
 			truck.rotation = truckStartRotation;
+			GUIController.sharedInstance.GenericInputEnabled = true;
 		}
 		Debug.Log(enterEditMode ? "Level editor: editing" : "Level editor: test play");
 		if (LevelEditorModeChanged != null) {

@@ -25,14 +25,16 @@ public class LevelSelect : MonoBehaviour
 	public List<string> rowTexts = new List<string>();
 	List<LevelObject> rowLevels = new List<LevelObject>();
 	
-	Lists shownList = Lists.GameBuckets;
+	// kept across scenes: a level is played from the list it was chosen in
+	static Lists shownList = Lists.GameBuckets;
+	static List<string> searchResults = new List<string>();
 	List<Bucket> allBuckets;
 	List<Bucket> buckets;
-	List<string> searchResults = new List<string>();
 	int shownMedal;
 	Dictionary<string, Vector3> panelHomes = new Dictionary<string, Vector3>();
 	
 	static readonly string[] medalNames = { "Bronze", "Silver", "Gold" };
+	static readonly string[] overlayPanels = { "TopBanner", "CenterArea", "TrophyCase", "BottomBanner", "BlackBars" };
 	
 	static LevelSelect singleton;
 	
@@ -66,8 +68,9 @@ public class LevelSelect : MonoBehaviour
 	void Awake()
 	{
 		singleton = this;
-		foreach (Transform panel in transform) {
-			panelHomes[panel.name] = panel.localPosition;
+		foreach (string panelName in overlayPanels) {
+			Transform panel = transform.Find(panelName);
+			panelHomes[panelName] = panel.localPosition;
 			// in a level, the overlay waits out of sight for the level's end
 			if (Utilities.IsGameLevel || Utilities.IsLevelEditor) {
 				panel.localPosition += Vector3.up * slideDistance;
@@ -78,7 +81,17 @@ public class LevelSelect : MonoBehaviour
 	
 	void Start()
 	{
+		if (IsMyBuckets) {
+			StartCoroutine(ShowMyLevels(false));
+		} else if (IsSavedBuckets) {
+			StartCoroutine(ShowSavedLevels(false));
+		} else if (IsLevelPortal) {
+			ShowPortalLevels(shownList, IsNewestLevels ? LevelPortal.Newest() : IsTopRatedLevels ? LevelPortal.TopRated() : searchResults, false);
+		}
 		if (GameController.singleton != null) {
+			// the list shows with the overlay at the level's end
+			LevelList.instance.Draw = false;
+			LevelList.instance.InputEnabled = false;
 			Select(GameController.levelObj);
 		} else if (SelectedLevel != null) {
 			Select(SelectedLevel);
@@ -320,6 +333,7 @@ public class LevelSelect : MonoBehaviour
 		level.LeaderboardName = string.Empty;
 		level.prefKey = PrefKeys.custLevelPrefix + id;
 		PlayerPrefs.SetString(level.prefKey, level.ToXml());
+		shownList = Lists.MyLevels;
 		Select(level);
 		LoadLevel("LevelEditorScene");
 	}
@@ -335,7 +349,7 @@ public class LevelSelect : MonoBehaviour
 		}
 		GUIDialogs.Singleton.EnableConfirmDialog("Delete " + level.Name + "?", delegate {
 			PlayerPrefs.DeleteKey(level.prefKey);
-			if (IsSavedBuckets) {
+			if (level.prefKey.StartsWith(PrefKeys.savedLevelPrefix)) {
 				List<string> names = SavedLevelNames();
 				names.Remove(level.Name);
 				PlayerPrefs.SetString(PrefKeys.savedLevels, string.Join(PrefKeys.prefDelimiter.ToString(), names.ToArray()));
@@ -506,6 +520,8 @@ public class LevelSelect : MonoBehaviour
 		iTween.PunchScale(bestScoresText.gameObject, new Vector3(0.1f, 0.1f, 0.1f), 0.5f);
 		ShowMedalData(shownMedal);
 		yield return StartCoroutine(Utilities.WaitForRealtime(0.5f));
+		LevelList.instance.Draw = true;
+		LevelList.instance.InputEnabled = true;
 		GUIController.sharedInstance.LevelSelectInputEnabled = true;
 	}
 	#endregion

@@ -1,7 +1,9 @@
 // Test helper: a fresh start of the game for each test, as a new launch would have it, with the
 // example's scenes, and the clicks and frames that a player gives.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -20,17 +22,18 @@ static class Game
 		return dir;
 	}
 
-	/// <summary>Clears every static of the game (as a new process would), the engine and prefs, and
-	/// gives the portal a fresh copy of its levels.</summary>
+	// the game's statics as a new process has them
+	static readonly Dictionary<FieldInfo, object> initialStatics = typeof(GameController).Assembly.GetTypes()
+		.Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.ToDictionary(f => f, f => f.GetValue(null));
+
+	/// <summary>Puts every static of the game back as a new process has it, clears the engine and
+	/// prefs, and gives the portal a fresh copy of its levels.</summary>
 	public static void Fresh()
 	{
-		foreach (Type t in typeof(GameController).Assembly.GetTypes())
-		{
-			if (t.IsGenericTypeDefinition) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
-		}
+		foreach (KeyValuePair<FieldInfo, object> field in initialStatics) field.Key.SetValue(null, field.Value);
 		if (!registered) Scenes.Register();
 		registered = true;
 		Host.prefsFile = null;

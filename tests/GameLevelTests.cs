@@ -15,7 +15,7 @@ public class GameLevelTests
 		}
 	}
 
-	static void FinishAtTheFlag()
+	public static void FinishAtTheFlag()
 	{
 		Host.Touch(Game.Find("Flag"), Game.Find("Truck"), true);
 		Host.Frame();
@@ -32,12 +32,14 @@ public class GameLevelTests
 		AudioSource music = Game.Find<AudioSource>("Music");
 		Assert.StartsWith("desertMusic", music.clip.name);
 		Assert.True(music.isPlaying);
+		Assert.False(LevelList.instance.Draw);
 
 		Game.Fresh();
 		GameController.levelObj = LevelLoader.LoadLevelFromResources("Last Stop");
 		Host.LoadScene("GameLevel");
 		Assert.StartsWith("forestMusic", Game.Find<AudioSource>("Music").clip.name);
 		Assert.Equal("forestGround", GameController.level.groundTiles[0].transform.Find("front").renderer.sharedMaterial.name);
+		Assert.Equal(new Vector3(0, 8, 120), Game.Find("Flag").transform.position);
 	}
 
 	[Fact]
@@ -120,6 +122,7 @@ public class GameLevelTests
 		Assert.Contains("Medals 3/3", Game.Text("BestScores"));
 		Assert.NotNull(GameObject.Find("TrophyCase/gold"));
 		Assert.Contains("   Tutorial  3/3", LevelSelect.Singleton.rowTexts);
+		Assert.True(LevelList.instance.Draw);
 		Assert.True(GUIController.sharedInstance.InputEnabled);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(GameObject.Find("Truck"));
@@ -177,6 +180,7 @@ public class GameLevelTests
 		FinishAtTheFlag();
 		Host.Seconds(4);
 		Assert.True(LevelEditor.singleton.editMode);
+		Assert.True(GUIController.sharedInstance.InputEnabled);
 		Assert.Equal(new Vector3(0, 2, 0), Game.Find("Truck").transform.position);
 
 		Game.Key(KeyCode.Space);

@@ -57,9 +57,15 @@ public class LevelSelectTests
 		Game.Click("NewLevelButton", 2);
 		Assert.Equal("LevelEditorScene", Application.loadedLevelName);
 		Assert.Equal("My Level 1", GameController.levelObj.Name);
+
+		// played from My Levels: a score, and no points
+		Game.Click("playButton", 2);
+		GameLevelTests.FinishAtTheFlag();
+		Host.Seconds(8);
+		Assert.NotEqual("", PlayerPrefs.GetString("_levelMy Level 1"));
+		Assert.Equal(0, PlayerPrefs.GetInt(PrefKeys.playerPoints));
 		Game.Click("BackButton", 2);
 		Game.Click("PlayButton");
-		Game.Click("MyLevelsButton");
 		Assert.Equal(new[] { "My Level 1" }, Select.rowTexts);
 		Game.Click("deleteLevelButton");
 		Game.Gui("No");

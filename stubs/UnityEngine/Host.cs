@@ -140,7 +140,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner, routine = routine };
+			Coroutine co = new Coroutine { owner = owner, routine = routine, startFrame = Time.frameCount };
 			Step(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
@@ -160,7 +160,8 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (co.done) continue;
+				// one started in this frame goes on in the next, as `yield return null` means
+				if (co.done || co.startFrame == Time.frameCount) continue;
 				object current = co.routine.Current;
 				if (current is WaitForSeconds && Time.time < co.waitUntil) continue;
 				if (current is Coroutine && !((Coroutine)current).done) continue;

@@ -358,6 +358,7 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal bool done;
 		internal float waitUntil;
+		internal int startFrame;
 	}
 
 	public class WaitForSeconds
