@@ -131,6 +131,7 @@ public static class Scenes
 		levelSelect.levelNameText = Text("LevelName", center, 0, 3);
 		levelSelect.medalText = Text("MedalData", center, 0, 2);
 		levelSelect.bestScoresText = Text("BestScores", center, 0, 1);
+		Add<SupporterBadge>(Quad("SupporterBadge", center, 6, 3));
 		string[] actions = { "play", "edit", "medal:0", "medal:1", "medal:2", "selectNothing", "rate1", "rate2", "rate3", "rate4", "rate5", "leaderboards", "achievements" };
 		for (int i = 0; i < actions.Length; i++) Button(actions[i].Replace(":", "") + "Button", actions[i], center, i * 1.5f - 10, -2);
 

@@ -83,5 +83,12 @@ static class Game
 		Host.Frame();
 	}
 
+	/// <summary>The truck reaches the flag.</summary>
+	public static void FinishAtTheFlag()
+	{
+		Host.Touch(Find("Flag"), Find("Truck"), true);
+		Host.Frame();
+	}
+
 	public static string Text(string name) { return Find<TextMesh>(name).text; }
 }

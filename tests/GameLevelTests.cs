@@ -15,12 +15,6 @@ public class GameLevelTests
 		}
 	}
 
-	public static void FinishAtTheFlag()
-	{
-		Host.Touch(Game.Find("Flag"), Game.Find("Truck"), true);
-		Host.Frame();
-	}
-
 	[Fact]
 	public void StartLoadsTheLevelDressedForItsType()
 	{
@@ -104,7 +98,7 @@ public class GameLevelTests
 		Host.LoadScene("GameLevel");
 		Host.Seconds(20);
 		Host.Touch(Game.Find("Baby1"), Game.Find("TruckBed"), true);
-		FinishAtTheFlag();
+		Game.FinishAtTheFlag();
 
 		LevelScore score = new LevelScore(PlayerPrefs.GetString("_levelTutorial"));
 		Assert.InRange(score.bestTime, 20000, 20100);
@@ -137,7 +131,7 @@ public class GameLevelTests
 		Host.Frames(2);
 		Host.Touch(Game.Find("Baby1"), Game.Find("TruckBed"), true);
 		Host.Seconds(10);
-		FinishAtTheFlag();
+		Game.FinishAtTheFlag();
 		Host.Seconds(8);
 		Assert.Equal("takeItEasyHD", STGameCenterManager.singleton.leaderboardID);
 		Assert.Equal(new LevelScore(PlayerPrefs.GetString("_levelTake It Easy")).bestTime, STGameCenterManager.singleton.score);
@@ -177,7 +171,7 @@ public class GameLevelTests
 		Game.Key(KeyCode.Space);
 		Game.Find("Truck").transform.position = new Vector3(0, 3, 100);
 		Host.Seconds(1);
-		FinishAtTheFlag();
+		Game.FinishAtTheFlag();
 		Host.Seconds(4);
 		Assert.True(LevelEditor.singleton.editMode);
 		Assert.True(GUIController.sharedInstance.InputEnabled);
@@ -211,7 +205,7 @@ public class GameLevelTests
 		Assert.Null(GameObject.Find("BabyText"));
 
 		foreach (Immigrant immigrant in ImmigrantManager.Singleton.AllImmigrants) Host.Touch(immigrant.gameObject, bed, true);
-		FinishAtTheFlag();
+		Game.FinishAtTheFlag();
 		Assert.Equal("fuzzyCatchAchievement%fuzzyRun", PlayerPrefs.GetString(PrefKeys.gcAchievementDelayID));
 		Assert.Equal("3%12", PlayerPrefs.GetString(PrefKeys.gcAchievementDelayVal));
 	}

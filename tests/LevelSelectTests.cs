@@ -60,7 +60,7 @@ public class LevelSelectTests
 
 		// played from My Levels: a score, and no points
 		Game.Click("playButton", 2);
-		GameLevelTests.FinishAtTheFlag();
+		Game.FinishAtTheFlag();
 		Host.Seconds(8);
 		Assert.NotEqual("", PlayerPrefs.GetString("_levelMy Level 1"));
 		Assert.Equal(0, PlayerPrefs.GetInt(PrefKeys.playerPoints));
