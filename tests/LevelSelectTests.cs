@@ -99,7 +99,7 @@ public class LevelSelectTests
 	}
 
 	[Fact]
-	public void MedalButtonsShowEachMedalsTimeAndWhetherItIsWon()
+	public void MedalButtonsShowEachMedalsTimeAndEditOpensTheLevelInTheEditor()
 	{
 		Game.Fresh();
 		PlayerPrefs.SetString("_levelTutorial", "30000%4%2");
@@ -113,6 +113,10 @@ public class LevelSelectTests
 		Assert.Equal("Bronze: 1:00.00 (won)", Game.Text("MedalData"));
 		Assert.True(Select.ShowMedalData(1));
 		Assert.False(Select.ShowMedalData(1));
+
+		Game.Click("editButton", 2);
+		Assert.Equal("LevelEditorScene", Application.loadedLevelName);
+		Assert.Equal("Tutorial", GameController.levelObj.Name);
 	}
 
 	[Fact]
