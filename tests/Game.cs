@@ -90,5 +90,15 @@ static class Game
 		Host.Frame();
 	}
 
+	/// <summary>What the game prints while it does something.</summary>
+	public static string Log(Action action)
+	{
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true }); }
+		return log.ToString();
+	}
+
 	public static string Text(string name) { return Find<TextMesh>(name).text; }
 }

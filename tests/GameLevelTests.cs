@@ -94,6 +94,7 @@ public class GameLevelTests
 	{
 		Game.Fresh();
 		PlayerPrefs.SetInt(PrefKeys.playerPoints, 49);
+		PlayerPrefs.SetString("_levelTutorial", "50000%0%1");
 		GameController.levelObj = LevelLoader.LoadLevelFromResources("Tutorial");
 		Host.LoadScene("GameLevel");
 		Host.Seconds(20);
@@ -104,7 +105,7 @@ public class GameLevelTests
 		Assert.InRange(score.bestTime, 20000, 20100);
 		Assert.Equal(1, score.mostCaught);
 		Assert.Equal(3, score.medals);
-		Assert.Equal(52, PlayerPrefs.GetInt(PrefKeys.playerPoints));
+		Assert.Equal(51, PlayerPrefs.GetInt(PrefKeys.playerPoints));
 		Assert.Equal(1, PlayerPrefs.GetInt(PrefKeys.tutorialCompleted));
 		Assert.Equal("fuzzyCatchAchievement%medals50Achievement%medalsAllAchievement", PlayerPrefs.GetString(PrefKeys.gcAchievementDelayID));
 
@@ -115,6 +116,7 @@ public class GameLevelTests
 		Assert.Equal("", PlayerPrefs.GetString(PrefKeys.gcAchievementDelayVal));
 		Assert.Contains("Medals 3/3", Game.Text("BestScores"));
 		Assert.NotNull(GameObject.Find("TrophyCase/gold"));
+		Assert.Null(GameObject.Find("TrophyCase/bronze"));
 		Assert.Contains("   Tutorial  3/3", LevelSelect.Singleton.rowTexts);
 		Assert.True(LevelList.instance.Draw);
 		Assert.True(GUIController.sharedInstance.InputEnabled);
@@ -136,6 +138,32 @@ public class GameLevelTests
 		Assert.Equal("takeItEasyHD", STGameCenterManager.singleton.leaderboardID);
 		Assert.Equal(new LevelScore(PlayerPrefs.GetString("_levelTake It Easy")).bestTime, STGameCenterManager.singleton.score);
 		Assert.Equal("", PlayerPrefs.GetString(PrefKeys.gcAchievementDelayID));
+	}
+
+	[Fact]
+	public void TheLevelEndOverlayWorksTheLevelSelectAndTheDlcMenu()
+	{
+		Game.Start("GameLevel", "iPad");
+		Game.FinishAtTheFlag();
+		Host.Seconds(8);
+		Host.MoveMouse(100, Screen.height - 135 - 30 * LevelSelect.Singleton.rowTexts.IndexOf("   Tutorial  0/3"));
+		Game.Click("LevelList");
+		Assert.Equal("Tutorial", Game.Text("LevelName"));
+		Game.Click("medal1Button");
+		Assert.Equal("Silver: 0:40.00", Game.Text("MedalData"));
+		Assert.Contains("click", Game.Find<AudioSource>("AudioManager").oneShots);
+		Assert.Contains("Game Center: leaderboard tutorialHD shown for Week", Game.Log(() => Game.Click("leaderboardsButton")));
+
+		Game.Click("MyLevelsButton");
+		Assert.True(LevelSelect.Singleton.IsMyBuckets);
+		Game.Click("dlcMenuButton");
+		Host.Seconds(2);
+		Assert.True(DLCMenu.singleton.menuOpen);
+		Game.Click("BackButton");
+		Assert.False(DLCMenu.singleton.menuOpen);
+		Game.Click("GameLevelsButton");
+		Game.Click("playButton", 2);
+		Assert.Equal("Tutorial", GameController.levelObj.Name);
 	}
 
 	[Fact]

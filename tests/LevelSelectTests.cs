@@ -37,8 +37,10 @@ public class LevelSelectTests
 		Game.Click("LevelPortalButton");
 		Assert.True(Select.IsNewestLevels && Select.IsLevelPortal);
 		Assert.Equal(LevelPortal.Newest(), Select.rowTexts);
-		Game.Click("TopRatedLevelsButton");
-		Assert.True(Select.IsTopRatedLevels);
+		Game.Click("SearchLevelsButton");
+		Game.Gui("Cancel");
+		Host.Frame();
+		Assert.DoesNotContain("[box] Search levels", Host.drawn);
 		Game.Click("SearchLevelsButton");
 		Assert.Contains("[box] Search levels", Host.drawn);
 		Host.Type("LOOP");
@@ -83,19 +85,25 @@ public class LevelSelectTests
 		Game.Click("rate4Button");
 		Assert.False(PlayerPrefs.HasKey(PrefKeys.playerRatingPrefix + "Tutorial"));
 		Game.Click("LevelPortalButton");
-		ClickRow("Bombs!");
-		Assert.Equal("Bombs!", Game.Text("LevelName"));
+		ClickRow("Loop-the-Loop");
+		Assert.Equal("Loop-the-Loop", Game.Text("LevelName"));
 		Game.Click("rate4Button");
-		Assert.Equal(4, PlayerPrefs.GetInt(PrefKeys.playerRatingPrefix + "Bombs!"));
-		Assert.Equal("Bombs!", LevelPortal.TopRated()[0]);
+		Assert.Equal(4, PlayerPrefs.GetInt(PrefKeys.playerRatingPrefix + "Loop-the-Loop"));
+		Game.Click("TopRatedLevelsButton");
+		Assert.True(Select.IsTopRatedLevels);
+		Assert.Equal("Loop-the-Loop", Select.rowTexts[0]);
 
 		Game.Click("playButton", 2);
 		Assert.Equal("GameLevel", Application.loadedLevelName);
-		Assert.Equal(2, GameController.level.groundTiles.Count);
+		Assert.Equal(3, GameController.level.groundTiles.Count);
 		Game.Click("BackButton", 2);
 		Game.Click("PlayButton");
 		Game.Click("SavedLevelsButton");
-		Assert.Equal(new[] { "Bombs!" }, Select.rowTexts);
+		Assert.Equal(new[] { "Loop-the-Loop" }, Select.rowTexts);
+		Game.Click("deleteLevelButton");
+		Game.Gui("Yes");
+		Assert.Empty(Select.rowTexts);
+		Assert.Equal("", PlayerPrefs.GetString(PrefKeys.savedLevels));
 	}
 
 	[Fact]
@@ -141,18 +149,17 @@ public class LevelSelectTests
 	[Fact]
 	public void LeaderboardsAndAchievementsSignInFirstOnIos()
 	{
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
 		OpenLevelSelect();
 		Game.Click("leaderboardsButton");
 		Assert.False(GameCenterBinding.isPlayerAuthenticated());
 
 		OpenLevelSelect("iPad");
-		Game.Click("leaderboardsButton");
-		Game.Click("achievementsButton");
-		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-		Assert.Contains("Game Center: leaderboard tutorialHD shown for Week", log.ToString());
-		Assert.Contains("Game Center: achievements shown", log.ToString());
+		string log = Game.Log(() => {
+			Game.Click("leaderboardsButton");
+			Game.Click("achievementsButton");
+		});
+		Assert.InRange(log.IndexOf("Game Center: local player signed in"), 0, log.IndexOf("Game Center: leaderboard tutorialHD shown for Week"));
+		Assert.Contains("Game Center: achievements shown", log);
 		Assert.False(GUIDialogs.Singleton.ShowProgressDialog);
 	}
 

@@ -28,7 +28,11 @@ public class StoreTests
 	[Fact]
 	public void TheDlcMenuOpensSwipesGrantsAFreeItemAndCloses()
 	{
-		OpenDlcMenu();
+		Game.Start("MainMenu");
+		Game.Click("PlayButton");
+		Assert.NotNull(GameObject.Find("NewIcon"));
+		Game.Click("dlcMenuButton");
+		Host.Seconds(2);
 		Assert.True(DLCMenu.singleton.menuOpen);
 		Assert.True(Game.Find("curtainl").renderer.enabled);
 		Assert.False(LevelList.instance.Draw);

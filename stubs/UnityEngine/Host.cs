@@ -158,7 +158,10 @@ namespace UnityEngine
 
 		static void StepCoroutines()
 		{
-			foreach (Coroutine co in coroutines.ToArray())
+			// the newest first, so that one waiting on a coroutine that ends now goes on in this frame
+			Coroutine[] all = coroutines.ToArray();
+			Array.Reverse(all);
+			foreach (Coroutine co in all)
 			{
 				// one started in this frame goes on in the next, as `yield return null` means
 				if (co.done || co.startFrame == Time.frameCount) continue;
