@@ -308,6 +308,11 @@ public class LevelSelect : MonoBehaviour
 		return names;
 	}
 	
+	static void SetSavedLevelNames(List<string> names)
+	{
+		PlayerPrefs.SetString(PrefKeys.savedLevels, string.Join(PrefKeys.prefDelimiter.ToString(), names.ToArray()));
+	}
+	
 	/// <summary>
 	/// Keeps a downloaded portal level among the saved levels.
 	/// </summary>
@@ -316,7 +321,7 @@ public class LevelSelect : MonoBehaviour
 		List<string> names = SavedLevelNames();
 		if (!names.Contains(level.Name)) {
 			names.Add(level.Name);
-			PlayerPrefs.SetString(PrefKeys.savedLevels, string.Join(PrefKeys.prefDelimiter.ToString(), names.ToArray()));
+			SetSavedLevelNames(names);
 		}
 		PlayerPrefs.SetString(PrefKeys.savedLevelPrefix + level.Name, level.ToXml());
 	}
@@ -352,7 +357,7 @@ public class LevelSelect : MonoBehaviour
 			if (level.prefKey.StartsWith(PrefKeys.savedLevelPrefix)) {
 				List<string> names = SavedLevelNames();
 				names.Remove(level.Name);
-				PlayerPrefs.SetString(PrefKeys.savedLevels, string.Join(PrefKeys.prefDelimiter.ToString(), names.ToArray()));
+				SetSavedLevelNames(names);
 				StartCoroutine(ShowSavedLevels(true));
 			} else {
 				StartCoroutine(ShowMyLevels(true));
