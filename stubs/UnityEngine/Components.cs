@@ -102,9 +102,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
-		public bool isKinematic;
-		public void AddForce(Vector3 force) { velocity += force * (Time.fixedDeltaTime / mass); }
+		public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
 	}
 
 	public class HingeJoint : Component
@@ -167,7 +165,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public float pitch = 1;
-		public bool loop;
 		public bool isPlaying;
 		public List<string> oneShots = new List<string>();
 		public void Play() { isPlaying = clip != null; }

@@ -53,7 +53,7 @@ namespace UnityEngine
 			Time.frameCount = 0;
 			Time.timeScale = 1;
 			Time.fixedDeltaTime = 0.02f;
-			Input.down.Clear(); Input.held.Clear(); Input.up.Clear();
+			Input.down.Clear(); Input.up.Clear();
 			Input.mouseDown = Input.mouseHeld = Input.mouseUp = false;
 			GUI.clicks.Clear();
 			GUI.typed = "";
@@ -199,7 +199,6 @@ namespace UnityEngine
 			GUI.clicks.Clear();
 			GUI.typed = Input.inputString = "";
 			Input.up = new HashSet<KeyCode>(Input.down);
-			Input.held.ExceptWith(Input.down);
 			Input.down.Clear();
 			Input.mouseDown = Input.mouseUp = false;
 			if (pendingScene >= 0) LoadScene(pendingScene);
@@ -208,7 +207,7 @@ namespace UnityEngine
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 		public static void Seconds(float seconds) { Frames((int)Math.Round(seconds * 60)); }
 
-		public static void PressKey(KeyCode key) { Input.down.Add(key); Input.held.Add(key); }
+		public static void PressKey(KeyCode key) { Input.down.Add(key); }
 
 		public static void MoveMouse(float x, float y) { Input.mousePosition = new Vector3(x, y, 0); }
 

@@ -349,7 +349,6 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 	}
 
 	public class Coroutine
