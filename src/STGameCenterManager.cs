@@ -234,8 +234,12 @@ public class STGameCenterManager : MonoBehaviour
         GameCenterManager.playerAuthenticated -= ReportAchievementsUponAuthentication;
         GameCenterManager.playerFailedToAuthenticate -= ReportAchievementsUponAuthenticationFailed;
 		
-		// Attached once per batch and removed in ResetAchievementReporting. Each finished report
-		// raises the count that Update compares to the list length.
+		// Attached once per batch and removed in ResetAchievementReporting; a batch sent before the
+		// last one was counted replaces it. Each finished report raises the count that Update
+		// compares to the list length.
+		achievementReportsObtained = 0;
+		GameCenterManager.reportAchievementFinished -= HandleReportAchievementFinished;
+        GameCenterManager.reportAchievementFailed -= HandleReportAchievementFailed;
 		GameCenterManager.reportAchievementFinished += HandleReportAchievementFinished;
         GameCenterManager.reportAchievementFailed += HandleReportAchievementFailed;
 		

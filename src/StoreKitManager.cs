@@ -171,6 +171,8 @@ public class StoreKitManager : MonoBehaviour
 				//convention but added their suffixes willynilly. we should in this case prompt the user to use a convention
 				Debug.LogError("Could not find product with product id: " + productIdentifier
 					+ " in productList that was populated by data from App Store!");
+				GUIDialogs.Singleton.ShowProgressDialog = false;
+				GUIDialogs.Singleton.EnableModalDialog("Error", "Product could not be purchased.\nPlease try again soon.");
 			}
 			else
 			{
@@ -354,6 +356,7 @@ public class StoreKitManager : MonoBehaviour
 	public void productsRequestDidFail(string error)
 	{
 		productListIsBeingUpdated = false;
+		actionToContinue = null;
 		
 		if(productListRequestFailed != null)
 			productListRequestFailed(error);

@@ -141,6 +141,22 @@ public class StoreTests
 		Assert.Contains("Couldn't obtain product list.\nPlease try again soon.", Host.drawn);
 		StoreKitManager.purchaseFailed -= failures.Add;
 		StoreKitManager.receiptValidationFailed -= failures.Add;
+
+		// a purchase waiting on a product request that fails is dropped, not replayed by a later list
+		Game.Start("MainMenu", "iPhone");
+		store = StoreKitManager.Singleton;
+		store.TryPurchaseProduct("unlockAll", 1);
+		store.StopAllCoroutines();
+		store.productsRequestDidFail("offline");
+		store.UpdateProductListIfNecessary();
+		Host.Frames(3);
+		Assert.Contains("Couldn't obtain product list.\nPlease try again soon.", Host.drawn);
+
+		// a waiting purchase of a product that the list lacks ends its progress dialog
+		Game.Start("MainMenu", "iPhone");
+		StoreKitManager.Singleton.TryPurchaseProduct("notInTheStore", 1);
+		Host.Frames(2);
+		Assert.DoesNotContain("[box] Working...", Host.drawn);
 	}
 
 	[Fact]
@@ -156,6 +172,13 @@ public class StoreTests
 		Host.Frames(3);
 		Assert.True(reported);
 		Assert.Null(gc.achievementsToReport);
+		// a batch sent after the last one's reports came in, but before it was counted, replaces it
+		gc.ReportAchievements(new[] { "fuzzyRun" });
+		Host.Frame();
+		reported = false;
+		gc.ReportAchievements(new[] { "medals50Achievement", "fuzzyRun" });
+		Host.Frames(2);
+		Assert.True(reported);
 		Assert.NotEqual("dropped", gc.leaderboardID);
 
 		gc.ReportScore(5, string.Empty);
