@@ -53,10 +53,10 @@ public class Flag : MonoBehaviour
 		}
 		if ( aCollider.gameObject.layer == Layers.carLayer ) {
 			GameController.singleton.EndGame();
-			StartCoroutine(fireworkSpawner.SpawnFireworks(HeightPercent(aCollider.transform.position.y)));
 			if( Utilities.IsLevelEditor ) {
 				CalculateFlagBounds();
 			}
+			StartCoroutine(fireworkSpawner.SpawnFireworks(HeightPercent(aCollider.transform.position.y)));
 			float height;
 			if( aCollider.transform.position.y > flagTop ) {
 				height = flagTop;

@@ -253,6 +253,7 @@ public class GameController : MenuController
 				float mouseDistance = Vector2.Distance( Input.mousePosition, lastMousePosition );
 				if( mouseDistance > 0.1f ) {
 					Screen.showCursor = true;
+					timeStationary = 0f;
 				} else {
 					timeStationary += Time.deltaTime;
 					if( timeStationary > 1.5f ) {

@@ -113,8 +113,8 @@ public class ImmigrantManager : MonoBehaviour
 			// Awake sets usePandas before this runs, so the panda sheet size is chosen here on the
 			// first call.
 			numberOfImmigrantsInSheet = usePandas ? numPandaCharacters : numSnuggleCharacters;
-			// Choices are drawn only on the first call; later calls, such as a Snuggle switch,
-			// change only the sheet size.
+			// Choices are drawn while there is no sequence; a Snuggle switch clears it, so they are
+			// drawn again for the new sheet size.
 			if(immigrantSheetSequence == null)
 			{
 				immigrantSheetSequence = new Sequence(numberOfImmigrantsInSheet);
@@ -182,6 +182,7 @@ public class ImmigrantManager : MonoBehaviour
 
     void SnuggleSwitchHandler() {
         ResetCharUVs();
+        immigrantSheetSequence = null;
         SetupUVParams();
         UVChars();
         DetermineIfUsePandas();

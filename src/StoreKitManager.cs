@@ -200,6 +200,12 @@ public class StoreKitManager : MonoBehaviour
 		if(productIdentifiersList == null || productIdentifiersList == string.Empty)
 		{
 			Debug.LogError("Product identifiers list has not been filled out, can't request product data");
+			if(actionToContinue != null)
+			{
+				GUIDialogs.Singleton.ShowProgressDialog = false;
+				GUIDialogs.Singleton.EnableModalDialog("Error", "Couldn't obtain product list.\nPlease try again soon.");
+				actionToContinue = null;
+			}
 			return;
 		}
 		
