@@ -146,7 +146,7 @@ public class StoreTests
 		Game.Start("MainMenu", "iPhone");
 		store = StoreKitManager.Singleton;
 		store.TryPurchaseProduct("unlockAll", 1);
-		store.StopAllCoroutines();
+		store.StopAllCoroutines(); // the store's answer never comes: the request fails
 		store.productsRequestDidFail("offline");
 		store.UpdateProductListIfNecessary();
 		Host.Frames(3);
