@@ -137,7 +137,7 @@ public class GameController : MenuController
 	}
 
 	/// <summary>
-	/// /// Adds to PlayerPoints prefs key.
+	/// Adds to PlayerPoints prefs key.
 	/// </summary>
 	/// <param name='points'>
 	/// Points.
@@ -305,8 +305,7 @@ public class GameController : MenuController
 			LevelSelect.Singleton.LoadLevel("LevelEditorScene");
 		} else if (action.Contains("medal:")) {
 			int location = action.IndexOf(':') + 1;
-			int count = action.Substring(location,action.Length-location).Length;
-			int medalSelected = int.Parse( action.Substring( location, count ) );
+			int medalSelected = int.Parse( action.Substring( location ) );
 			bool soundPlayed = LevelSelect.Singleton.ShowMedalData(medalSelected);
 			if (soundPlayed) {
 				AudioManager.Singleton.Play( clickClip );
@@ -505,7 +504,7 @@ public class GameController : MenuController
 		
 		StartCoroutine( LowerVolume() );
 		topHUDAnimation.Play();
-		StartCoroutine( DelayedAnimateButtomHUD() );
+		StartCoroutine( DelayedAnimateBottomHUD() );
 		yield return StartCoroutine( Utilities.WaitForFakeRealtime(0.5f) );
 		LevelSelect.Singleton.SlideIn("TopBanner", 1.0f);
 		
@@ -533,12 +532,12 @@ public class GameController : MenuController
 		
 		//Turn on hud camera culling for fadePlane layer.
 		Camera hudCamera = GameObject.Find("/HUD/HUDCamera").GetComponent<Camera>();
-		hudCamera.cullingMask |= 1 << (Layers.fadePlaneLayer & 0x1F);
+		hudCamera.cullingMask |= 1 << Layers.fadePlaneLayer;
 		
 		yield return LevelSelect.Singleton.StartCoroutine(LevelSelect.Singleton.AnimateNewBestScores());
 	}
 	
-	IEnumerator DelayedAnimateButtomHUD()
+	IEnumerator DelayedAnimateBottomHUD()
 	{
 		yield return new WaitForSeconds(1.5f);
 		bottomHUDAnimation.Play();
