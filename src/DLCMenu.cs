@@ -262,7 +262,7 @@ public class DLCMenu : MonoBehaviour {
 			// on iPad, switch up the materials so that the iPhone 4 curtain tops don't show up through 
 			// the fade overlay, but through the level select background
 			fadePlane.renderer.material = alphaFadePlaneMat;
-			yield return StartCoroutine((FadeAlpha(fadePlane.renderer, true, 0.85f, 2f)));
+			yield return StartCoroutine(FadeAlpha(fadePlane.renderer, true, 0.85f, 2f));
 			fadePlane.renderer.material = solidFadePlaneMat;
 		} else {
 			// on other platforms, just fade in the fade plane with its current material.
@@ -461,7 +461,7 @@ public class DLCMenu : MonoBehaviour {
 	
 	public void RestorePurchases () {
 		if (Utilities.IsiOS) {
-			iPhoneUtilities.Singleton.ShowAlertOfType(3);
+			iPhoneUtilities.Singleton.ShowAlertOfType((int)iPhoneUtilities.AlertType.RestoreTransAsked);
 		} else {
 			Debug.LogError ("Restore purchases should not be called on platform "+Utilities.platform);
 		}
