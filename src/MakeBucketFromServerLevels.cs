@@ -64,7 +64,7 @@ public class MakeBucketFromServerLevels : MonoBehaviour {
 		for (int i=0;i<levelNames.Length;i++)
 		{
 			// Escaped because names contain quotes and ampersands, e.g. baby&rocket becomes
-			// baby&amp;rocket. The file names at 46 use the raw name.
+			// baby&amp;rocket. The file names above use the raw name.
 			t2.WriteLine("<level name=\"" + SecurityElement.Escape(levelNames[i]) + "\" />");
 		}
 		t2.WriteLine("</bucket>");

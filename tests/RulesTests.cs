@@ -1,4 +1,4 @@
-// The rules that the jobs rest on: scores and medals, the shuffled bag, pending achievements and
+// The rules that the game rests on: scores and medals, the shuffled bag, pending achievements and
 // the platform override.
 using System.Linq;
 using UnityEngine;
