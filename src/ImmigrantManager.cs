@@ -153,22 +153,22 @@ public class ImmigrantManager : MonoBehaviour
 	
 	void UVChars()
 	{
-		int correctCount = 0;
+		int nonBabyCount = 0;
 		foreach(Transform child in transform)
 		{
 			if(child.GetComponent<Baby>() == null)
 			{
 				// Babies are skipped and don't use a slot, so the nth non-Baby child gets choice n
 				// and audioIdx n.
-				int val = immigrantSheetChoices[correctCount];
+				int val = immigrantSheetChoices[nonBabyCount];
 				WorldUVMesh.SetUVRange(child.GetComponentInChildren<MeshFilter>().mesh, val, numberOfImmigrantsInSheet);
                 Immigrant immigrant = child.GetComponent<Immigrant>();
                 if (immigrant) {
                     // PlayRandomScreamClip indexes screamClipsSnuggle with this, so that array
                     // needs a clip for each non-Baby child.
-                    immigrant.audioIdx = correctCount;
+                    immigrant.audioIdx = nonBabyCount;
                 }
-				correctCount++;
+				nonBabyCount++;
 			}
 		}
 	}
